@@ -1,0 +1,182 @@
+using System.Windows.Media.Media3D;
+using System;
+using System.IO;
+using System.Windows;
+using BISC.Decompressors;
+
+namespace ZENTAVIO
+{
+    /// <summary>
+    /// The constructor only works out section offsets and sizes; section data is decoded later from
+    /// those offsets.
+    /// </summary>
+    public class OPRW_ArmA : OPRW
+    {
+	    //Arma Stuff
+        protected uint pUnknownGrid1;
+	    protected uint pUnknownGrid2;
+	    protected uint pPackedRandom;
+	    protected uint pPackedBytes1;
+	    protected uint pClassedModels;
+	    protected uint pUnknownGrid3;
+	    protected uint sizeObjects;
+	    protected uint pUnknownGrid4;
+	    protected uint sizeMapInfo;
+	    protected uint pPackedBytes2;
+	    protected uint pPackedBytes3;
+        protected uint maxObjectId;
+	    protected uint sizeRoadNets;
+	    protected uint pRoadNets;
+	    protected uint pMapInfos;
+        
+        public OPRW_ArmA(string file)
+        {
+            init(file);
+            string oprw = "OPRW";
+            string w = new string(input.ReadChars(4));
+            if (oprw != w)
+            {
+                throw new Exception("OPRW signature expected.");
+            }
+            UInt32 version = input.ReadUInt32();
+            switch (version)
+            {
+                case 17: format = WRP_Format.OPRW17; break;
+                case 18: format = WRP_Format.OPRW18; break;
+                case 20: format = WRP_Format.OPRW20; break;
+                // Only version 24 points both decompressors at readLZO; other versions keep what
+                // was set before.
+                case 24: format = WRP_Format.OPRW24; readLZ = readLZO; readLZ2 = readLZO; break;
+                default: throw new Exception("unknown OPRW version");
+            }
+            texX = input.ReadUInt32();
+            texY = input.ReadUInt32();
+            gridX = input.ReadUInt32();
+            gridY = input.ReadUInt32();
+            gridSize = input.ReadSingle();
+            uint skipped; uint l;
+
+            /**************** Arma II ****************/
+            pUnknownGrid1 = (uint)memStream.Position;
+            // An optional grid is a one-byte flag, then compressed data if the flag is set;
+            // skipped counts both.
+            skipped = 1u;
+            if (input.ReadBoolean())
+            {
+                skipped += skipGridCompressed();
+            }
+
+            /**************** Arma II ****************/
+            pUnknownGrid2 = pUnknownGrid1 + skipped;
+
+            skipped = 1u;
+            if (input.ReadBoolean())
+            {
+                skipped += skipGridCompressed();
+            }
+            /********** Peak Array ****************/
+            pPeaks = pUnknownGrid2 + skipped;
+            uint peaksCount = input.ReadUInt32();
+            /**************** Arma II ****************/
+            pMaterialIndices = pPeaks + peaksCount * 12 + 4;
+            memStream.Position = pMaterialIndices;			
+            skipped = 1u;
+            if (input.ReadBoolean())
+            {
+                skipped += skipGridCompressed();
+            }
+            /**************** Arma II ****************/
+            pPackedRandom = (uint)pMaterialIndices + skipped;
+
+            /**************** Arma II ****************/
+            memStream.Position = pPackedRandom;
+            if (format == WRP_Format.OPRW24){
+                // readLZ2 takes the unpacked size and returns the bytes consumed; OPRW24 unpacks
+                // gridX*gridY here, older versions texX*texY*2.
+                pPackedBytes1 = pPackedRandom + readLZ2(gridX * gridY); 
+            } else {
+                pPackedBytes1 = pPackedRandom + readLZ2(texX * texY * 2u); 
+            }
+            
+            pElevation = pPackedBytes1 + readLZ2(gridX * gridY);
+            // Elevation unpacks to 4 bytes per grid point, so a 256×256 grid gives 262,144 bytes.
+            pMaterials = pElevation + readLZ2(gridX * gridY * 4u);
+            uint l3 = input.ReadUInt32();
+            // Each name is null-terminated and followed by one extra byte.
+            for (long i1 = 0; i1 < l3; ++i1)
+            {
+                while ((input.ReadChar()) != '\0') ;
+                memStream.Position += sizeof(byte);
+            }
+            pModels = (uint)memStream.Position;
+            /**************** Arma II ****************/
+            l3 = input.ReadUInt32();
+            for (long i3 = 0; i3 < l3; ++i3)
+            {
+                while ((input.ReadChar()) != '\0') ;
+            }
+            pClassedModels = (uint)memStream.Position;
+            l3 = input.ReadUInt32();
+            // Each entry is two null-terminated strings, then four floats (16 bytes).
+            for (long i4 = 0; i4 < l3; ++i4)
+            {
+                while ((input.ReadChar()) != '\0') ;
+                while ((input.ReadChar()) != '\0') ;
+                memStream.Position += sizeof(float) * 4;
+            }
+            /**************** Arma II ****************/
+            pUnknownGrid3 = (uint)memStream.Position;
+            l = 1u;
+            if (input.ReadBoolean())
+            {
+                l += skipGridCompressed();
+            }
+            sizeObjects = input.ReadUInt32();
+            /**************** Arma II ****************/
+            pUnknownGrid4 = pUnknownGrid3 + l + 4;            
+            skipped = 1u;
+            if (input.ReadBoolean())
+            {
+                skipped += (skipGridCompressed());
+            }
+            memStream.Position = pUnknownGrid4 + skipped;
+            sizeMapInfo = input.ReadUInt32();
+            pPackedBytes2 = (uint)memStream.Position;
+            pPackedBytes3 = (uint)(pPackedBytes2 + readLZ2(texX * texY)); // items -> m_txtIds
+            // The result is unused; the call only moves the stream past this section.
+            readLZ2(gridX * gridY); // m_random -> packedRandom
+            /**************** /Arma II ***************/
+            maxObjectId = input.ReadUInt32();
+            sizeRoadNets = input.ReadUInt32();
+            pRoadNets = (uint)memStream.Position;
+            // Road nets, objects and map infos lie back to back, so each offset is the previous
+            // one plus its size.
+            pObjects = (uint)(pRoadNets + sizeRoadNets);
+            pMapInfos = (uint)(pObjects + sizeObjects);
+            pFileEnd = (uint)(pMapInfos + sizeMapInfo);
+        }
+
+        override public WRP_Elevation getElevation()
+        {
+            memStream.Position = pElevation;
+            WRP_Elevation item1 = new WRP_Elevation();
+            byte[] bytes1;
+            readLZO(gridX * gridY * 4u, out bytes1);
+            // Dumps the unpacked bytes as comma-separated text to ElevationBytes.txt in the
+            // working directory, replacing any earlier file.
+            System.IO.StreamWriter filel = new System.IO.StreamWriter("ElevationBytes.txt");
+            for (int i = 0; i < gridX * gridY * 4u; i++) {
+                filel.Write(bytes1[i] + ",");
+            }
+            filel.Close();
+            BinaryReader bri = new BinaryReader(new MemoryStream(bytes1));
+            item1.floatArray = new float[gridY, gridX];
+            for (long i2 = 0; i2 < gridX * gridY; ++i2)
+            {
+                // Row-major order: with gridX 256, i2 = 513 lands in row 2, column 1.
+                item1.floatArray[i2 / gridX, i2 % gridX] = bri.ReadSingle();
+            }
+            return item1;
+        }
+    }
+}

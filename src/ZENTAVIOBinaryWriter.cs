@@ -1,0 +1,31 @@
+using System.IO;
+
+namespace ZENTAVIO
+{
+    public class ZENTAVIOBinaryWriter : BinaryWriter
+    {
+        public long Position
+	{
+		get { return BaseStream.Position; }
+		set { BaseStream.Position = value; }
+	}
+	public ZENTAVIOBinaryWriter(Stream dstStream):base(dstStream){}
+
+        public void writeAscii(string text, uint len)
+        {
+            this.Write(text.ToCharArray());
+            uint rest = (uint)(len-text.Length);
+            for (int i = 0; i < rest; i++)
+            {
+                this.Write('\0');
+            }
+        }
+
+	public void writeAsciiz(string text)
+	{
+	    this.Write(text.ToCharArray());
+	    this.Write('\0');
+	}
+    
+    }
+}
