@@ -46,4 +46,19 @@ namespace ZENTAVIO
         public string name;
         public byte[] data;
     }
+
+    /// <summary>
+    /// Which level of detail a LOD is, told by its resolution.
+    /// </summary>
+    public struct LodType
+    {
+        public float resolution;
+    }
+
+    /// <summary>
+    /// A colour of a terrain's colour ramp (WRP_TerrainConfig); nothing reads its parts yet.
+    /// </summary>
+    public struct ColorRGB
+    {
+    }
 }

@@ -9,7 +9,7 @@ namespace ZENTAVIO
     using System.Windows.Media;
     using System.Windows.Media.Media3D;
 
-    public struct ODOL_LOD : IComparable<ODOL_LOD>
+    public partial struct ODOL_LOD : IComparable<ODOL_LOD>
     {        
         //Others
         public LodType lodType;

@@ -22,9 +22,13 @@ namespace ZENTAVIO {
 		/// <value>A uint storing the section size output of bytes.</value>
 		public uint Size {
 			get {
-				// 6 is the name terminator (1), isInherited (1) and nBones (4). Each bone adds two
+				// An empty name is written as its terminator alone (1). Otherwise 6 is the name
+				// terminator (1), isInherited (1) and nBones (4). Each bone adds two
 				// terminators plus its two string lengths, counting one byte per character. For
 				// example, name "ab" with one bone "x","y" gives 6 + 2 + 2 + 2 = 12.
+				if (this.skeletonName == "") {
+					return 1;
+				}
 				uint size = (uint)(6 + this.skeletonName.Length + this.nBones * 2);
 				for (int i = 0; i < this.nBones; i++) {
 					size += (uint)(this.bones[i, 0].Length + this.bones[i, 1].Length);
@@ -158,7 +162,7 @@ namespace ZENTAVIO {
 	/// Represents an object within the LOD, can be either a selection of the model or
 	/// the whole thing.
 	/// </summary>
-	public partial class ODOL_LOD {
+	public partial struct ODOL_LOD {
 
 		/// <summary>
 		/// Represents an ODOL LOD section/stage, ie. offset table.
@@ -185,7 +189,7 @@ namespace ZENTAVIO {
 			private uint normTableOffset;
 
 			public ODOL_LOD_Offsets(ODOL_LOD_Offsets refLods) : this() {
-
+				this = refLods;
 			}
 
 

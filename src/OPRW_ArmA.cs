@@ -178,5 +178,91 @@ namespace ZENTAVIO
             }
             return item1;
         }
+
+        override public string[] getModels()
+        {
+            memStream.Position = pModels;
+            string[] models = new string[input.ReadUInt32()];
+            for (int i = 0; i < models.Length; i++)
+            {
+                models[i] = readAsciiz();
+            }
+            return models;
+        }
+
+        override public float[,] getPeaks()
+        {
+            memStream.Position = pPeaks;
+            float[,] peaks = new float[input.ReadUInt32(), 3];
+            for (int i = 0; i < peaks.GetLength(0); i++)
+            {
+                for (int j = 0; j < 3; j++)
+                {
+                    peaks[i, j] = input.ReadSingle();
+                }
+            }
+            return peaks;
+        }
+
+        /// <summary>
+        /// Decodes the grid at pMaterialIndices (see skipGridCompressed), or gives null when its
+        /// flag is clear.
+        /// </summary>
+        override public ushort[,] getMaterialIndices()
+        {
+            memStream.Position = pMaterialIndices;
+            if (!input.ReadBoolean())
+            {
+                return null;
+            }
+            uint columns = input.ReadUInt32();
+            uint rows = input.ReadUInt32();
+            byte[] data;
+            if (format == WRP_Format.OPRW24)
+            {
+                readLZO(columns * rows * 2, out data);
+            }
+            else
+            {
+                readLZSS(columns * rows * 2, out data);
+            }
+            ushort[,] indices = new ushort[rows, columns];
+            Buffer.BlockCopy(data, 0, indices, 0, data.Length);
+            return indices;
+        }
+
+        override public string[] getMaterials()
+        {
+            memStream.Position = pMaterials;
+            string[] materials = new string[input.ReadUInt32()];
+            for (int i = 0; i < materials.Length; i++)
+            {
+                materials[i] = readAsciiz();
+                memStream.Position += sizeof(byte);
+            }
+            return materials;
+        }
+
+        /// <summary>
+        /// Reads the sizeObjects bytes at pObjects: records of 56 bytes, each uint ID; uint model
+        /// index into getModels; float[12] matrix, three rotation rows then the position.
+        /// </summary>
+        override public WRP_Object[] getObjects()
+        {
+            string[] models = getModels();
+            memStream.Position = pObjects;
+            WRP_Object[] objects = new WRP_Object[sizeObjects / 56];
+            for (int i = 0; i < objects.Length; i++)
+            {
+                objects[i].ID = input.ReadUInt32();
+                objects[i].modelPath = models[input.ReadUInt32()];
+                objects[i].matrix = new float[12];
+                for (int j = 0; j < 12; j++)
+                {
+                    objects[i].matrix[j] = input.ReadSingle();
+                }
+            }
+            return objects;
+        }
     }
 }

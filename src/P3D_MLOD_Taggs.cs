@@ -369,4 +369,66 @@ namespace ZENTAVIO {
 
 		#endregion
 	}
+
+
+	/// <summary>
+	/// Represents a tagg storing one set of texture coordinates, a u and v pair for every vertex
+	/// of every face.
+	/// </summary>
+	/// <seealso cref="ZENTAVIO.MLOD"/>
+	public class MLOD_UVSet_Tagg : IMLOD_Tagg {
+
+		public uint uvSetNr;
+		/// <summary>
+		/// One array per face: [vertex, 0] is u and [vertex, 1] is v.
+		/// </summary>
+		public float[][,] faceUVs;
+
+
+		#region IMLOD_Tagg Members
+
+		public string TaggName { get; set; }
+
+		public uint DataSize { get; set; }
+
+
+		/// <summary>
+		/// Reads the tagg data into the internal data structures.
+		/// </summary>
+		/// <param name="input">A ZENTAVIOBinaryReader for the MLOD file.</param>
+		/// <param name="faces">The faces of the LOD, which tell how many vertices each has.</param>
+		public void read(ZENTAVIOBinaryReader input, MLOD_Face[] faces) {
+			this.uvSetNr = input.ReadUInt32();
+			this.faceUVs = new float[faces.Length][,];
+			for (int i = 0; i < faces.Length; i++) {
+				this.faceUVs[i] = new float[faces[i].nVertices, 2];
+				for (int j = 0; j < faces[i].nVertices; j++) {
+					this.faceUVs[i][j, 0] = input.ReadSingle();
+					this.faceUVs[i][j, 1] = input.ReadSingle();
+				}
+			}
+		}
+
+
+		/// <summary>
+		/// Writes the taggs data to the given output.
+		/// </summary>
+		/// <param name="output">A ZENTAVIOBinaryWriter for the MLOD file.</param>
+		public void write(ZENTAVIOBinaryWriter output) {
+			output.Write(true);  // is Tagg
+			output.writeAsciiz(this.TaggName);
+			output.Write(this.DataSize);  // tagg data size
+
+			// now write the data
+			output.Write(this.uvSetNr);
+			for (int i = 0; i < this.faceUVs.Length; i++) {
+				for (int j = 0; j < this.faceUVs[i].GetLength(0); j++) {
+					output.Write(this.faceUVs[i][j, 0]);
+					output.Write(this.faceUVs[i][j, 1]);
+				}
+			}
+		}
+
+		#endregion
+	}
 }

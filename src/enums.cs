@@ -26,6 +26,7 @@ namespace ZENTAVIO
         MLOD_SP3X = 0,
         MLOD_P3DM = 1,
         ODOL7 = 7,
+        ODOL31 = 31,
         ODOL40 = 40,
         ODOL43 = 43,
         ODOL47 = 47,

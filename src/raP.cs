@@ -34,4 +34,11 @@ namespace ZENTAVIO {
 		/// </summary>
 		public raP_Value value;
 	}
+
+
+	/// <summary>
+	/// The value of a raP_Attribute; nothing reads its parts yet.
+	/// </summary>
+	public class raP_Value {
+	}
 }

@@ -1,9 +1,0 @@
-namespace ZENTAVIO
-{
-    public interface IMLOD_Tagg
-    {
-        uint DataSize { get; set; }
-
-        string TaggName { get; set; }
-    }
-}
