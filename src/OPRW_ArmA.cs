@@ -160,8 +160,7 @@ namespace ZENTAVIO
         {
             memStream.Position = pElevation;
             WRP_Elevation item1 = new WRP_Elevation();
-            byte[] bytes1;
-            readLZO(gridX * gridY * 4u, out bytes1);
+            byte[] bytes1 = unpack(gridX * gridY * 4u);
             // Dumps the unpacked bytes as comma-separated text to ElevationBytes.txt in the
             // working directory, replacing any earlier file.
             System.IO.StreamWriter filel = new System.IO.StreamWriter("ElevationBytes.txt");
@@ -177,6 +176,23 @@ namespace ZENTAVIO
                 item1.floatArray[i2 / gridX, i2 % gridX] = bri.ReadSingle();
             }
             return item1;
+        }
+
+        /// <summary>
+        /// Unpacks a block the way readLZ and readLZ2 step over it: LZO in version 24, LZSS before.
+        /// </summary>
+        private byte[] unpack(uint expected)
+        {
+            byte[] data;
+            if (format == WRP_Format.OPRW24)
+            {
+                readLZO(expected, out data);
+            }
+            else
+            {
+                readLZSS(expected, out data);
+            }
+            return data;
         }
 
         override public string[] getModels()
@@ -217,15 +233,7 @@ namespace ZENTAVIO
             }
             uint columns = input.ReadUInt32();
             uint rows = input.ReadUInt32();
-            byte[] data;
-            if (format == WRP_Format.OPRW24)
-            {
-                readLZO(columns * rows * 2, out data);
-            }
-            else
-            {
-                readLZSS(columns * rows * 2, out data);
-            }
+            byte[] data = unpack(columns * rows * 2);
             ushort[,] indices = new ushort[rows, columns];
             Buffer.BlockCopy(data, 0, indices, 0, data.Length);
             return indices;

@@ -44,6 +44,7 @@ namespace ZENTAVIO {
 		/// </summary>
 		/// <param name="input">A binary reader for the ZENTAVIO file.</param>
 		public void read(ZENTAVIOBinaryReader input) {
+			long start = input.Position;
 			this.headerEntry = new PBO_Entry();
 			this.headerEntry.read(input);
 			 
@@ -65,6 +66,9 @@ namespace ZENTAVIO {
 						this.metaData.AddLast(input.readAsciiz());
 					}
 				}
+			} else {
+				// Not a product header: it is the first file entry, read again below.
+				input.Position = start;
 			}
 
 			// Read the entry headers

@@ -154,7 +154,7 @@ namespace ZENTAVIO.Tests
         // ---- OPRW ----
 
         private static readonly string[] Models = { "a\\rock.p3d", "a\\tree.p3d" }, Materials = { "m\\grass.rvmat", "m\\sand.rvmat" };
-        private static readonly float[] Heights = Enumerable.Range(0, 16).Select(i => i * 1.5f - 3).ToArray();
+        private static float[] Heights(uint grid) => Enumerable.Range(0, (int)(grid * grid)).Select(i => i * 1.5f - 3).ToArray();
         private static readonly float[] PeakValues = Enumerable.Range(0, 9).Select(i => i + 0.25f).ToArray();
         // 32 x 16 ushorts = 1024 bytes, so this grid is packed.
         private static readonly ushort[] Indices = Enumerable.Range(0, 512).Select(i => (ushort)(i % 2)).ToArray();
@@ -164,19 +164,19 @@ namespace ZENTAVIO.Tests
             w.Write(true); w.Write(cols); w.Write((uint)values.Length / cols); w.Write(Block(Raw(values), lzo));
         }
 
-        // 4 x 4 grid, 32 x 32 texture grid.
-        private static byte[] Terrain(uint version) => Build(w =>
+        // grid x grid points, 32 x 32 texture grid.
+        private static byte[] Terrain(uint version, uint grid) => Build(w =>
         {
             bool lzo = version == 24;
             w.Write(Encoding.ASCII.GetBytes("OPRW")); w.Write(version);
-            w.Write(32u); w.Write(32u); w.Write(4u); w.Write(4u); w.Write(50f);
+            w.Write(32u); w.Write(32u); w.Write(grid); w.Write(grid); w.Write(50f);
             Grid(w, Indices.Select(i => (ushort)(i + 5)).ToArray(), 32, lzo);
             Grid(w, new ushort[] { 1, 2, 3, 4 }, 2, lzo);
             w.Write(3u); foreach (var f in PeakValues) w.Write(f);
             Grid(w, Indices, 32, lzo);
-            w.Write(Block(Bytes(lzo ? 16 : 32 * 32 * 2, 3), lzo)); // packed random
-            w.Write(Block(Bytes(16, 4), lzo));
-            w.Write(Block(Raw(Heights), lzo));
+            w.Write(Block(Bytes(lzo ? (int)(grid * grid) : 32 * 32 * 2, 3), lzo)); // packed random
+            w.Write(Block(Bytes((int)(grid * grid), 4), lzo));
+            w.Write(Block(Raw(Heights(grid)), lzo));
             w.Write(2u); foreach (var m in Materials) { w.writeAsciiz(m); w.Write((byte)0); }
             w.Write(2u); foreach (var m in Models) w.writeAsciiz(m);
             w.Write(1u); w.writeAsciiz("House"); w.writeAsciiz(Models[0]); w.Write(new byte[16]);
@@ -185,7 +185,7 @@ namespace ZENTAVIO.Tests
             Grid(w, new ushort[] { 8, 8 }, 2, lzo);
             w.Write(4u);      // size of map infos
             w.Write(Block(Bytes(32 * 32, 5), lzo));
-            w.Write(Block(Bytes(16, 6), lzo));
+            w.Write(Block(Bytes((int)(grid * grid), 6), lzo));
             w.Write(101u); w.Write(8u); w.Write(new byte[8]); // max object id, road nets
             for (uint i = 0; i < 2; i++)
             {
@@ -195,8 +195,11 @@ namespace ZENTAVIO.Tests
             w.Write(new byte[4]); // map infos
         });
 
-        private static void AssertObjectsAndIndices(OPRW_ArmA t)
+        private static void AssertObjectsIndicesAndElevation(OPRW_ArmA t, uint grid)
         {
+            var elevation = t.getElevation().floatArray; // also writes ElevationBytes.txt here
+            Assert.Equal(((int)grid, (int)grid), (elevation.GetLength(0), elevation.GetLength(1)));
+            Assert.Equal(Heights(grid), elevation.Cast<float>());
             Assert.Equal(Models, t.getModels());
             var objects = t.getObjects();
             Assert.Equal(new uint[] { 100, 101 }, objects.Select(o => o.ID));
@@ -210,25 +213,23 @@ namespace ZENTAVIO.Tests
         [Fact]
         public void Oprw24_ReadsAllSections()
         {
-            var t = new OPRW_ArmA(Save(Terrain(24)));
-            var elevation = t.getElevation().floatArray; // also writes ElevationBytes.txt here
-            Assert.Equal((4, 4), (elevation.GetLength(0), elevation.GetLength(1)));
-            Assert.Equal(Heights, elevation.Cast<float>());
+            var t = new OPRW_ArmA(Save(Terrain(24, 4)));
             Assert.Equal(PeakValues, t.getPeaks().Cast<float>());
             Assert.Equal(Materials, t.getMaterials());
-            AssertObjectsAndIndices(t);
+            AssertObjectsIndicesAndElevation(t, 4);
         }
 
         [Fact]
-        public void Oprw17_LzssBlocks_ReadsModelsObjectsAndIndices()
+        public void Oprw17_LzssBlocks_ReadsModelsObjectsIndicesAndElevation()
         {
-            AssertObjectsAndIndices(new OPRW_ArmA(Save(Terrain(17))));
+            // 16 x 16 heights are 1024 bytes, so the elevation block is LZSS too.
+            AssertObjectsIndicesAndElevation(new OPRW_ArmA(Save(Terrain(17, 16))), 16);
         }
 
         [Fact]
         public void Oprw19_Throws()
         {
-            Assert.Throws<Exception>(() => new OPRW_ArmA(Save(Terrain(19))));
+            Assert.Throws<Exception>(() => new OPRW_ArmA(Save(Terrain(19, 4))));
         }
     }
 }
