@@ -82,7 +82,7 @@ namespace ZENTAVIO {
 
 
 		public void read(ZENTAVIOBinaryReader input) {
-			input.ReadBytes(12);
+			input.ReadBytes(12);  // "P3DM", 28 and 256
 			this.nPoints = input.ReadUInt32();
 			this.nNormals = input.ReadUInt32();
 			this.nFaces = input.ReadUInt32();
