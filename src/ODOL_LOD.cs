@@ -298,7 +298,7 @@ namespace ZENTAVIO
             }
             else
             {
-                this.STCoords = input.readLZSS(this.nSTCoords*3*8);
+                this.STCoords = input.readLZSS(this.nSTCoords*2*4);
             }
             this.nAnimInfos = input.ReadUInt32();
             if (p3dType >= P3D_Format.ODOL47)

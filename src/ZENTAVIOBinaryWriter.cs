@@ -13,6 +13,7 @@ namespace ZENTAVIO
 
         public void writeAscii(string text, uint len)
         {
+            if (text.Length > len) text = text.Substring(0, (int)len);
             this.Write(text.ToCharArray());
             uint rest = (uint)(len-text.Length);
             for (int i = 0; i < rest; i++)

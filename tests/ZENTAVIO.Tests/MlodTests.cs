@@ -137,6 +137,12 @@ namespace ZENTAVIO.Tests
             var again = (MLOD)P3D.GetInstance(Save(written));
             CheckModel(again);
             Assert.Equal(written, Write(again));
+
+            // A property name longer than its 64-byte field is cut to the field.
+            ((MLOD_Property_Tagg)Lods(again)[0].taggs[0]).name = new string('n', 70);
+            MLOD_LOD[] cut = Lods((MLOD)P3D.GetInstance(Save(Write(again))));
+            Assert.Equal(new string('n', 64), ((MLOD_Property_Tagg)cut[0].taggs[0]).name);
+            Assert.Equal(written.Length, Write(again).Length);
         }
 
         [Theory]

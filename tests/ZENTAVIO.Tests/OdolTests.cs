@@ -32,8 +32,8 @@ namespace ZENTAVIO.Tests
 
         // n points at (i, i * yStep, -i) with UV (i / 100, 1 - i / 100); a triangle (0 1 2) and a
         // quad (3 4 5 6) in one section with texture 1 and material 0 (2 stages); selection "sel"
-        // of face 1 and points 3, 4; one property; one keyframe; one UV set.
-        static byte[] Lod(int n, float yStep) => Bytes(w =>
+        // of face 1 and points 3, 4; one property; one keyframe; one UV set; st ST coords.
+        static byte[] Lod(int n, float yStep, int st = 0) => Bytes(w =>
         {
             w.Write(0u); w.Write(0u); w.Write(0u);          // proxies, present bones, bone links
             w.Write((uint)n); w.Write(true); w.Write(0u);   // point properties, default fill
@@ -60,7 +60,8 @@ namespace ZENTAVIO.Tests
             w.Write(1u);                                    // UV sets
             w.Write((uint)n); Block(w, Bytes(u => { for (int i = 0; i < n; i++) Floats(u, i, i * yStep, -i); }));
             w.Write((uint)n); w.Write(true); w.Write(0u);   // normals, default fill
-            w.Write(0u); w.Write(0u); w.Write(0u);          // ST coords, anim infos, unknown
+            w.Write((uint)st); Block(w, Pattern(st * 8));  // ST coords (u, v)
+            w.Write(0u); w.Write(0u);                       // anim infos, unknown
         });
 
         static ODOL_LOD Read(byte[] data, float resolution = 1)
@@ -203,14 +204,14 @@ namespace ZENTAVIO.Tests
         }
 
         [Fact]
-        public void Odol40_NamedSkeletonRoundTripsWithDataOffset()
+        public void Odol40_NamedSkeletonAndSTCoordsRoundTripWithDataOffset()
         {
             byte[] skeleton = Bytes(w =>
             {
                 w.writeAsciiz("skel"); w.Write(false); w.Write(1u); w.writeAsciiz("arm"); w.writeAsciiz("");
             });
             uint dataOffset = 16 + 52 + 155 + (uint)skeleton.Length;
-            byte[] file = Odol(P3D_Format.ODOL40, skeleton, dataOffset, (1f, Lod(8, 1)));
+            byte[] file = Odol(P3D_Format.ODOL40, skeleton, dataOffset, (1f, Lod(8, 1, 8)));
             byte[] written = Bytes(Open(file, p => new ODOL(p)).write);
             Assert.Equal(file, written);
             Assert.Equal(dataOffset, BitConverter.ToUInt32(written, (int)dataOffset - 4));
