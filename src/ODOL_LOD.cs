@@ -217,21 +217,21 @@ namespace ZENTAVIO
             this.nEdges1 = input.ReadUInt32();
             if (p3dType >= P3D_Format.ODOL47)
             {
-                this.edges1 = input.readLZO((uint) (this.nEdges1*2));
+                this.edges1 = input.readLZO(this.nEdges1*2);
             }
             else
             {
-                this.edges1 = input.readLZSS((uint) (this.nEdges1*2));
+                this.edges1 = input.readLZSS(this.nEdges1*2);
             }
             //Edges 2
             this.nEdges2 = input.ReadUInt32();
             if (p3dType >= P3D_Format.ODOL47)
             {
-                this.edges2 = input.readLZO((uint) (this.nEdges2*2));
+                this.edges2 = input.readLZO(this.nEdges2*2);
             }
             else
             {
-                this.edges2 = input.readLZSS((uint) (this.nEdges2*2));
+                this.edges2 = input.readLZSS(this.nEdges2*2);
             }
             //Polygon
             this.polygons.read(input);
@@ -506,7 +506,7 @@ namespace ZENTAVIO
                     }
                 }
                 uvTagg.DataSize = dataSize;
-                p3dmLOD.taggs.Add((IMLOD_Tagg) uvTagg);
+                p3dmLOD.taggs.Add(uvTagg);
             }
             //PropertyTaggs
             for (int i = 0; i < this.nNamedProperties; i++)
@@ -516,7 +516,7 @@ namespace ZENTAVIO
                 property.DataSize = 128;
                 property.name = this.namedProperties[i, 0];
                 property.value = this.namedProperties[i, 1];
-                p3dmLOD.taggs.Add((IMLOD_Tagg) property);
+                p3dmLOD.taggs.Add(property);
             }
             //NamedSelection
             for (int i = 0; i < this.nNamedSelections; i++)
@@ -538,7 +538,7 @@ namespace ZENTAVIO
                     //Convert byte[] to short
                     namedSelection.faces[BitConverter.ToUInt16(tmpFaces, j*2)] = 1;
                 }
-                p3dmLOD.taggs.Add((IMLOD_Tagg) namedSelection);
+                p3dmLOD.taggs.Add(namedSelection);
             }
             //Keyframes
             for (int i = 0; i < this.nFrames; i++)
@@ -549,7 +549,7 @@ namespace ZENTAVIO
                 animationTagg.frameTime = this.frames[i].frameTime;
                 animationTagg.framePoints = new XYZVector[this.frames[i].nFramePoints];
                 Array.Copy(this.frames[i].framePoints, animationTagg.framePoints, this.frames[i].nFramePoints);
-                p3dmLOD.taggs.Add((IMLOD_Tagg) animationTagg);
+                p3dmLOD.taggs.Add(animationTagg);
             }
             return p3dmLOD;
         }

@@ -25,7 +25,7 @@ namespace ZENTAVIO {
 					// default value follows: 4 bytes for LZO formats, 12 for LZSS.
 					return 5 + (uint)this.defaultValue.Length;
 				}
-				return (uint)(5 + this.normals.Size);
+				return 5 + this.normals.Size;
 			}
 		}
 
@@ -41,7 +41,7 @@ namespace ZENTAVIO {
 			this.defaultFill = input.ReadBoolean();
 
 			// check file format type
-			if ((int)type >= (int)P3D_Format.ODOL31) {
+			if (type >= P3D_Format.ODOL31) {
 				// read LZO parameters
 				if (this.defaultFill) {
 					this.defaultValue = input.ReadBytes(4);
@@ -55,7 +55,7 @@ namespace ZENTAVIO {
 				if (this.defaultFill) {
 					this.defaultValue = input.ReadBytes(12);
 				} else {
-					this.normals = input.readLZSS((this.nNormals * 12));
+					this.normals = input.readLZSS(this.nNormals * 12);
 				}
 			}
 		}

@@ -86,7 +86,7 @@ namespace ZENTAVIO
                 skipped += skipGridCompressed();
             }
             /**************** Arma II ****************/
-            pPackedRandom = (uint)pMaterialIndices + skipped;
+            pPackedRandom = pMaterialIndices + skipped;
 
             /**************** Arma II ****************/
             memStream.Position = pPackedRandom;
@@ -142,7 +142,7 @@ namespace ZENTAVIO
             memStream.Position = pUnknownGrid4 + skipped;
             sizeMapInfo = input.ReadUInt32();
             pPackedBytes2 = (uint)memStream.Position;
-            pPackedBytes3 = (uint)(pPackedBytes2 + readLZ2(texX * texY)); // items -> m_txtIds
+            pPackedBytes3 = pPackedBytes2 + readLZ2(texX * texY); // items -> m_txtIds
             // The result is unused; the call only moves the stream past this section.
             readLZ2(gridX * gridY); // m_random -> packedRandom
             /**************** /Arma II ***************/
@@ -151,9 +151,9 @@ namespace ZENTAVIO
             pRoadNets = (uint)memStream.Position;
             // Road nets, objects and map infos lie back to back, so each offset is the previous
             // one plus its size.
-            pObjects = (uint)(pRoadNets + sizeRoadNets);
-            pMapInfos = (uint)(pObjects + sizeObjects);
-            pFileEnd = (uint)(pMapInfos + sizeMapInfo);
+            pObjects = pRoadNets + sizeRoadNets;
+            pMapInfos = pObjects + sizeObjects;
+            pFileEnd = pMapInfos + sizeMapInfo;
         }
 
         override public WRP_Elevation getElevation()

@@ -275,7 +275,7 @@ namespace ZENTAVIO {
 
 			// The payload is a 4-byte frame time followed by 12-byte vectors; for example,
 			// DataSize 40 gives 3 points.
-			uint count = (uint)((this.DataSize - 4) / 12);
+			uint count = (this.DataSize - 4) / 12;
 
 			this.frameTime = input.ReadSingle();
 			this.framePoints = new XYZVector[count];
