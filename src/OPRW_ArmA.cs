@@ -32,9 +32,7 @@ namespace ZENTAVIO
         public OPRW_ArmA(string file)
         {
             init(file);
-            string oprw = "OPRW";
-            string w = new string(input.ReadChars(4));
-            if (oprw != w)
+            if (new string(input.ReadChars(4)) != "OPRW")
             {
                 throw new Exception("OPRW signature expected.");
             }
@@ -54,7 +52,7 @@ namespace ZENTAVIO
             gridX = input.ReadUInt32();
             gridY = input.ReadUInt32();
             gridSize = input.ReadSingle();
-            uint skipped; uint l;
+            uint skipped;
 
             /**************** Arma II ****************/
             pUnknownGrid1 = (uint)memStream.Position;
@@ -101,43 +99,43 @@ namespace ZENTAVIO
             pElevation = pPackedBytes1 + readLZ2(gridX * gridY);
             // Elevation unpacks to 4 bytes per grid point, so a 256×256 grid gives 262,144 bytes.
             pMaterials = pElevation + readLZ2(gridX * gridY * 4u);
-            uint l3 = input.ReadUInt32();
+            uint count = input.ReadUInt32();
             // Each name is null-terminated and followed by one extra byte.
-            for (long i1 = 0; i1 < l3; ++i1)
+            for (long i = 0; i < count; ++i)
             {
-                while ((input.ReadChar()) != '\0') ;
+                while (input.ReadChar() != '\0') ;
                 memStream.Position += sizeof(byte);
             }
             pModels = (uint)memStream.Position;
             /**************** Arma II ****************/
-            l3 = input.ReadUInt32();
-            for (long i3 = 0; i3 < l3; ++i3)
+            count = input.ReadUInt32();
+            for (long i = 0; i < count; ++i)
             {
-                while ((input.ReadChar()) != '\0') ;
+                while (input.ReadChar() != '\0') ;
             }
             pClassedModels = (uint)memStream.Position;
-            l3 = input.ReadUInt32();
+            count = input.ReadUInt32();
             // Each entry is two null-terminated strings, then four floats (16 bytes).
-            for (long i4 = 0; i4 < l3; ++i4)
+            for (long i = 0; i < count; ++i)
             {
-                while ((input.ReadChar()) != '\0') ;
-                while ((input.ReadChar()) != '\0') ;
+                while (input.ReadChar() != '\0') ;
+                while (input.ReadChar() != '\0') ;
                 memStream.Position += sizeof(float) * 4;
             }
             /**************** Arma II ****************/
             pUnknownGrid3 = (uint)memStream.Position;
-            l = 1u;
-            if (input.ReadBoolean())
-            {
-                l += skipGridCompressed();
-            }
-            sizeObjects = input.ReadUInt32();
-            /**************** Arma II ****************/
-            pUnknownGrid4 = pUnknownGrid3 + l + 4;            
             skipped = 1u;
             if (input.ReadBoolean())
             {
-                skipped += (skipGridCompressed());
+                skipped += skipGridCompressed();
+            }
+            sizeObjects = input.ReadUInt32();
+            /**************** Arma II ****************/
+            pUnknownGrid4 = pUnknownGrid3 + skipped + 4;
+            skipped = 1u;
+            if (input.ReadBoolean())
+            {
+                skipped += skipGridCompressed();
             }
             memStream.Position = pUnknownGrid4 + skipped;
             sizeMapInfo = input.ReadUInt32();
@@ -159,23 +157,23 @@ namespace ZENTAVIO
         override public WRP_Elevation getElevation()
         {
             memStream.Position = pElevation;
-            WRP_Elevation item1 = new WRP_Elevation();
-            byte[] bytes1 = unpack(gridX * gridY * 4u);
+            WRP_Elevation elevation = new WRP_Elevation();
+            byte[] bytes = unpack(gridX * gridY * 4u);
             // Dumps the unpacked bytes as comma-separated text to ElevationBytes.txt in the
             // working directory, replacing any earlier file.
-            System.IO.StreamWriter filel = new System.IO.StreamWriter("ElevationBytes.txt");
+            System.IO.StreamWriter dump = new System.IO.StreamWriter("ElevationBytes.txt");
             for (int i = 0; i < gridX * gridY * 4u; i++) {
-                filel.Write(bytes1[i] + ",");
+                dump.Write(bytes[i] + ",");
             }
-            filel.Close();
-            BinaryReader bri = new BinaryReader(new MemoryStream(bytes1));
-            item1.floatArray = new float[gridY, gridX];
-            for (long i2 = 0; i2 < gridX * gridY; ++i2)
+            dump.Close();
+            BinaryReader reader = new BinaryReader(new MemoryStream(bytes));
+            elevation.floatArray = new float[gridY, gridX];
+            for (long i = 0; i < gridX * gridY; ++i)
             {
-                // Row-major order: with gridX 256, i2 = 513 lands in row 2, column 1.
-                item1.floatArray[i2 / gridX, i2 % gridX] = bri.ReadSingle();
+                // Row-major order: with gridX 256, i = 513 lands in row 2, column 1.
+                elevation.floatArray[i / gridX, i % gridX] = reader.ReadSingle();
             }
-            return item1;
+            return elevation;
         }
 
         /// <summary>
