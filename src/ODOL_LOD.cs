@@ -188,9 +188,9 @@ namespace ZENTAVIO
             this.boneLinks = new uint[this.nBoneLinks][];
             for (int i = 0; i < this.nBoneLinks; i++)
             {
-                uint tmp = input.ReadUInt32();
-                this.boneLinks[i] = new uint[tmp];
-                for (int j = 0; j < tmp; j++)
+                uint nLinks = input.ReadUInt32();
+                this.boneLinks[i] = new uint[nLinks];
+                for (int j = 0; j < nLinks; j++)
                 {
                     this.boneLinks[i][j] = input.ReadUInt32();
                 }
@@ -459,32 +459,32 @@ namespace ZENTAVIO
                     material = this.materials[this.sections[j].materialIndex].materialName;
                 }
                 float[,] uvData = uvSets[0].UVData;
-                uint[] f = this.sections[j].getFaceIndexes(polygons);
-                for (int k = 0; k < f.Length; k++)
+                uint[] faceIndexes = this.sections[j].getFaceIndexes(polygons);
+                for (int k = 0; k < faceIndexes.Length; k++)
                 {
-                    MLOD_Face tmpFace = new MLOD_Face();
-                    uint polyIndex = f[k];
-                    tmpFace.nVertices = (uint) polygons.vertices[polyIndex].Length;
-                    tmpFace.vertices = new MLOD_Vertex[4];
+                    MLOD_Face face = new MLOD_Face();
+                    uint polyIndex = faceIndexes[k];
+                    face.nVertices = (uint) polygons.vertices[polyIndex].Length;
+                    face.vertices = new MLOD_Vertex[4];
                     //Read Vertices
-                    for (int i = 0; i < tmpFace.nVertices; i++)
+                    for (int i = 0; i < face.nVertices; i++)
                     {
-                        uint index = this.polygons.vertices[polyIndex][tmpFace.nVertices - 1 - i];
-                        tmpFace.vertices[i].normalIndex = 0;
-                        tmpFace.vertices[i].pointIndex = index;
-                        tmpFace.vertices[i].u = uvData[index, 0];
-                        tmpFace.vertices[i].v = uvData[index, 1];
+                        uint index = this.polygons.vertices[polyIndex][face.nVertices - 1 - i];
+                        face.vertices[i].normalIndex = 0;
+                        face.vertices[i].pointIndex = index;
+                        face.vertices[i].u = uvData[index, 0];
+                        face.vertices[i].v = uvData[index, 1];
                     }
-                    tmpFace.faceFlags = 0;
-                    tmpFace.texture = texture;
-                    tmpFace.material = material;
-                    faces.Add(tmpFace);
+                    face.faceFlags = 0;
+                    face.texture = texture;
+                    face.material = material;
+                    faces.Add(face);
                 }
             }
             p3dmLOD.nFaces = (uint) faces.Count;
             p3dmLOD.faces = faces.ToArray();
 
-            p3dmLOD.taggs = new System.Collections.Generic.List<IMLOD_Tagg>();
+            p3dmLOD.taggs = new List<IMLOD_Tagg>();
             //UV Sets
             for (int i = 0; i < this.nUVSets; i++)
             {
@@ -526,17 +526,17 @@ namespace ZENTAVIO
                 namedSelection.DataSize = p3dmLOD.nPoints + p3dmLOD.nFaces;
                 namedSelection.points = new byte[p3dmLOD.nPoints];
                 namedSelection.faces = new byte[p3dmLOD.nFaces];
-                byte[] tmpPoints = namedSelections[i].selectedVertices.uncompressedData;
-                byte[] tmpFaces = namedSelections[i].selectedFaces.uncompressedData;
-                for (int j = 0; j < tmpPoints.Length/2; j++)
+                byte[] selectedPoints = namedSelections[i].selectedVertices.uncompressedData;
+                byte[] selectedFaces = namedSelections[i].selectedFaces.uncompressedData;
+                for (int j = 0; j < selectedPoints.Length/2; j++)
                 {
                     //Convert byte[] to short
-                    namedSelection.points[BitConverter.ToUInt16(tmpPoints, j*2)] = 1;
+                    namedSelection.points[BitConverter.ToUInt16(selectedPoints, j*2)] = 1;
                 }
-                for (int j = 0; j <tmpFaces.Length/2; j++)
+                for (int j = 0; j <selectedFaces.Length/2; j++)
                 {
                     //Convert byte[] to short
-                    namedSelection.faces[BitConverter.ToUInt16(tmpFaces, j*2)] = 1;
+                    namedSelection.faces[BitConverter.ToUInt16(selectedFaces, j*2)] = 1;
                 }
                 p3dmLOD.taggs.Add(namedSelection);
             }
