@@ -26,12 +26,10 @@ namespace ZENTAVIO {
 			reader.Close();
 
 			if (type == "ODOL") {
-				var odolFile = new ODOL(fileName);
-				return odolFile;
+				return new ODOL(fileName);
 
 			} else if (type == "MLOD") {
-				var mlodFile = new MLOD(fileName);
-				return mlodFile;
+				return new MLOD(fileName);
 			}
 
 			// Any other signature ends here, including a file shorter than four bytes, for which

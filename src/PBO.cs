@@ -52,17 +52,17 @@ namespace ZENTAVIO {
 			if (this.headerEntry.packingMethod == 0x56657273) {
 				this.metaData = new LinkedList<string>();
 
-				string sTmp = "";
+				string name;
 				// Product header properties are pairs of zero-terminated strings, and an empty key
 				// ends the list. Unknown keys go into metaData as key then value, so it always
 				// holds an even number of strings.
-				while ((sTmp = input.readAsciiz()) != "") {
-					if (sTmp == "prefix") {
+				while ((name = input.readAsciiz()) != "") {
+					if (name == "prefix") {
 						this.prefix = input.readAsciiz();
-					} else if (sTmp == "encryption") {
+					} else if (name == "encryption") {
 						this.encryption = input.readAsciiz();
 					} else {
-						this.metaData.AddLast(sTmp);
+						this.metaData.AddLast(name);
 						this.metaData.AddLast(input.readAsciiz());
 					}
 				}
@@ -97,22 +97,22 @@ namespace ZENTAVIO {
 				var decryptorReader = new BinaryReader(decryptorStream);
 
 				// Decrypt the header structures
-				PBO_Entry dTmp;
+				PBO_Entry entry;
 				// Entries are read until one has an empty name. That terminating entry is also
 				// added, so entries always holds at least one item.
 				do {
-					dTmp = new PBO_Entry();
+					entry = new PBO_Entry();
 
-					dTmp.fileName = ZENTAVIOBinaryReader.readAsciiz(decryptorStream);
+					entry.fileName = ZENTAVIOBinaryReader.readAsciiz(decryptorStream);
 
-					dTmp.packingMethod = decryptorReader.ReadUInt32();
-					dTmp.originalSize = decryptorReader.ReadUInt32();
-					dTmp.reserved = decryptorReader.ReadUInt32();
-					dTmp.timeStamp = decryptorReader.ReadUInt32();
-					dTmp.dataSize = decryptorReader.ReadUInt32();
+					entry.packingMethod = decryptorReader.ReadUInt32();
+					entry.originalSize = decryptorReader.ReadUInt32();
+					entry.reserved = decryptorReader.ReadUInt32();
+					entry.timeStamp = decryptorReader.ReadUInt32();
+					entry.dataSize = decryptorReader.ReadUInt32();
 
-					this.entries.AddLast(dTmp);
-				} while (dTmp.fileName != "");
+					this.entries.AddLast(entry);
+				} while (entry.fileName != "");
 
 				// Returning here keeps the dataPos value taken above; the assignment after the
 				// else branch only applies to plain archives.
@@ -120,14 +120,14 @@ namespace ZENTAVIO {
 				return;
 
 			} else {
-				PBO_Entry tmp;
+				PBO_Entry entry;
 				// Same terminator rule as above: the entry with the empty name is stored as the
 				// last item.
 				do {
-					tmp = new PBO_Entry();
-					tmp.read(input);
-					this.entries.AddLast(tmp);
-				} while (tmp.fileName != "");
+					entry = new PBO_Entry();
+					entry.read(input);
+					this.entries.AddLast(entry);
+				} while (entry.fileName != "");
 			}
 
 			// Remember where the data is

@@ -87,27 +87,24 @@ namespace ZENTAVIO {
 			}
 
 			// skip the bone indices array
-			uint rtmBone0;
-			rtmBone0 = input.ReadUInt32();
+			uint nBoneIndices = input.ReadUInt32();
 			// Each index is 4 bytes, hence the division. The multiplication below is done in long,
 			// so 4 times a large count cannot overflow uint.
-			if (rtmBone0 > (this.memStream.Length - this.memStream.Position) / 4) {
+			if (nBoneIndices > (this.memStream.Length - this.memStream.Position) / 4) {
 				throw new EndOfStreamException();
 			}
-			this.memStream.Position += 4 * (long)rtmBone0;
+			this.memStream.Position += 4 * (long)nBoneIndices;
 
 			// mark the beginning of the animation frames
 			this.pFrames = (uint)this.memStream.Position;
 
 			// read through animation frame data
-			uint key;
-			byte[] keyData;
 			// Frames have no offset table. Each one is a key count followed by LZO data that
-			// decompresses to key × 14 bytes, so the whole set must be decoded to find where it
+			// decompresses to nKeys × 14 bytes, so the whole set must be decoded to find where it
 			// ends.
 			for (int i = 0; i < this.nFrames; i++) {
-				key = input.ReadUInt32();
-				readLZO(key * 14, out keyData);
+				uint nKeys = input.ReadUInt32();
+				readLZO(nKeys * 14);
 			}
 		}
 
@@ -125,8 +122,8 @@ namespace ZENTAVIO {
 			byte[] keyData = null;
 			for (int i = 0; i < this.nFrames; i++) {
 				// read section into local data structures
-				uint key = input.ReadUInt32();
-				readLZO(key * 14, out keyData);
+				uint nKeys = input.ReadUInt32();
+				readLZO(nKeys * 14, out keyData);
 
 				// return the data if it's the right key..
 				if (frame == i) {

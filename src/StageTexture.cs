@@ -13,7 +13,7 @@ namespace ZENTAVIO
             {
                 // One byte per character plus the terminator, so a 5-character name gives 4+1+5+4
                 // = 14.
-                return (uint)(1 + 1 + 1 + 1 + //textureFilter
+                return (uint)(4 + //textureFilter
                     1 + //string null terminator
                     texture.Length + //texture
                     4); // stageID
